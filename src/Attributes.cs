@@ -1,0 +1,7 @@
+using System;
+
+public class AutoLinkAttribute : Attribute {
+}
+
+public class CanBeZeroAttribute : Attribute {
+}
