@@ -13,8 +13,8 @@ namespace Hunt {
 		/// <summary>
 		/// The collision is passed to the game, so BindToGame must have run before any contact.
 		/// </summary>
-		public void OnCollisionEnter2D(Collision2D collison) {
-			game.OnBulletEnteredCollisionWith(this, collison.collider);
+		public void OnCollisionEnter2D(Collision2D collision) {
+			game.OnBulletEnteredCollisionWith(this, collision.collider);
 		}
 
 	}
